@@ -1,0 +1,32 @@
+using UnityEngine;
+
+public class AdHelper
+{
+	public static void ExitGame()
+	{
+		// Each call looks up the host app's Java class by name and calls its static method.
+		AndroidJavaClass jc = new AndroidJavaClass("com.fq.game.UnityManager");
+		jc.CallStatic("exit");
+	}
+	
+	public static void CheckExit()
+	{
+		// The Android back button reports as Escape.
+		if(Input.GetKeyUp(KeyCode.Escape))
+		{
+			ExitGame();
+		}
+	}
+	
+	public static void onAbortMission()
+	{
+		AndroidJavaClass jc = new AndroidJavaClass("com.fq.game.UnityManager");
+		jc.CallStatic("onAbortMission");
+	}
+	
+	public static void onNotEnoughMoney()
+	{
+		AndroidJavaClass jc = new AndroidJavaClass("com.fq.game.UnityManager");
+		jc.CallStatic("onNotEnoughMoney");
+	}
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+
+[System.Serializable]
+public class smork_trail : MonoBehaviour {
+
+	public float force;
+	public TrailRenderer trailRenderer;
+
+	public new virtual void Start () {
+
+		GetComponent<Rigidbody>().drag = Random.Range (0, 1);
+		
+		trailRenderer.endWidth = 0.5f +  Random.value * 1;
+		trailRenderer.startWidth = 0.1f +  Random.value * 0.1f;
+		trailRenderer.time = 0.3f +  Random.value;
+
+		GetComponent<Rigidbody>().useGravity= true;
+		trailRenderer.enabled= true;
+		
+		GetComponent<Rigidbody>().AddForce	(new Vector3(Random.Range(-force,force) , Random.Range( 0 , force) ,  Random.Range(-force,force)) * (0.5f + Random.value )); 
+		
+		Destroy (gameObject, trailRenderer.endWidth + 2  );
+	}
+
+}
