@@ -39,6 +39,7 @@ public class mark_con : MonoBehaviour {
 			player_air_mark_all[x] = (GameObject)(Instantiate(player_air_mark,transform.position,player_air_mark.transform.rotation));
 			player_air_mark_all[x].transform.parent = transform;
 		}
+		Main();
 	}
 	public void check_all ()
 	{

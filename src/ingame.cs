@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[System.Serializable]
+public class ingame : MonoBehaviour {
+
+	public static int player_ship_id;
+}

@@ -1,0 +1,6 @@
+// Stand-in for UnityScript's growable Array.
+namespace UnityScript.Lang {
+
+public class Array : System.Collections.ArrayList { }
+
+}
