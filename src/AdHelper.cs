@@ -5,8 +5,8 @@ public class AdHelper
 	public static void ExitGame()
 	{
 		// Each call looks up the host app's Java class by name and calls its static method.
-		AndroidJavaClass jc = new AndroidJavaClass("com.fq.game.UnityManager");
-		jc.CallStatic("exit");
+		using (AndroidJavaClass jc = new AndroidJavaClass("com.fq.game.UnityManager"))
+			jc.CallStatic("exit");
 	}
 	
 	public static void CheckExit()
@@ -20,13 +20,13 @@ public class AdHelper
 	
 	public static void onAbortMission()
 	{
-		AndroidJavaClass jc = new AndroidJavaClass("com.fq.game.UnityManager");
-		jc.CallStatic("onAbortMission");
+		using (AndroidJavaClass jc = new AndroidJavaClass("com.fq.game.UnityManager"))
+			jc.CallStatic("onAbortMission");
 	}
 	
 	public static void onNotEnoughMoney()
 	{
-		AndroidJavaClass jc = new AndroidJavaClass("com.fq.game.UnityManager");
-		jc.CallStatic("onNotEnoughMoney");
+		using (AndroidJavaClass jc = new AndroidJavaClass("com.fq.game.UnityManager"))
+			jc.CallStatic("onNotEnoughMoney");
 	}
 }

@@ -32,8 +32,8 @@ public class iab_con : MonoBehaviour {
 
 	public virtual void iab_buy ( string id_in ){
 		if ( iapisready ){
-			AndroidJavaClass jc = new AndroidJavaClass("com.fq.game.UnityManager");
-			jc.CallStatic("iab_buy", id_in);
+			using (AndroidJavaClass jc = new AndroidJavaClass("com.fq.game.UnityManager"))
+				jc.CallStatic("iab_buy", id_in);
 		}
 	}
 

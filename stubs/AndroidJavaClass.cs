@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine {
 
-public class AndroidJavaClass {
+public class AndroidJavaClass : IDisposable {
 	public static List<string> calls = new List<string>();
 	string className;
 	public AndroidJavaClass(string className) { this.className = className; }
@@ -13,6 +13,7 @@ public class AndroidJavaClass {
 		Console.WriteLine("host: " + call);
 		calls.Add(call);
 	}
+	public void Dispose() { }
 }
 
 }
