@@ -20,7 +20,7 @@ public class explosion_manager : MonoBehaviour {
 	public AudioClip sheildsound;
 
 
-	public new virtual void Start () {
+	public virtual void Start () {
 		foreach (Transform i in transform) {
 			i.gameObject.SetActive(false);
 		}

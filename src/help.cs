@@ -7,7 +7,7 @@ public class help : MonoBehaviour {
 	public GameObject[] help_all;
 	public int help_id;
 
-	public new virtual IEnumerator Start () {
+	public virtual IEnumerator Start () {
 		PlayerPrefs.SetInt("help",1);
 		off_help();
 		help_all[help_id].SetActive(true);
@@ -42,7 +42,7 @@ public class help : MonoBehaviour {
 		Application.LoadLevel("loading");
 	}
 
-	public new virtual void off_help () {
+	public virtual void off_help () {
 		int i = 0;
 		while ( i < help_all.Length ){
 			help_all[i].SetActive(false);

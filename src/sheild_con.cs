@@ -5,7 +5,7 @@ public class sheild_con : MonoBehaviour {
 
 	public GameObject sheild_obj;
 	
-	public new virtual void Start () {
+	public virtual void Start () {
 	}
 	
 	public virtual void Update () {

@@ -6,7 +6,7 @@ public class smork_trail : MonoBehaviour {
 	public float force;
 	public TrailRenderer trailRenderer;
 
-	public new virtual void Start () {
+	public virtual void Start () {
 
 		GetComponent<Rigidbody>().drag = Random.Range (0f, 1f);
 		

@@ -7,7 +7,7 @@ public class ui_message : MonoBehaviour {
 	public string message_name;
 	public int values;
 
-	public new virtual void OnClick () {
+	public virtual void OnClick () {
 		target.SendMessage ( message_name ,values,SendMessageOptions.DontRequireReceiver);
 
 	}
