@@ -3,8 +3,8 @@ using UnityEngine;
 [System.Serializable]
 public class mark_con : MonoBehaviour {
 
-	public int b;
-	public int c;
+	public int player_air_count;
+	public int enemy_air_count;
 	public GameObject boss_mark;
 	public GameObject enemy_air_mark;
 	public GameObject player_air_mark;
@@ -99,34 +99,33 @@ public class mark_con : MonoBehaviour {
 			else
 				enemy_mark_all[x].transform.localPosition = Vector3.zero;
 		}
-		// b and c count the player and enemy air markers placed this frame; higher slots are
-		// parked below.
-		b = 0;
-		c = 0;
+		// Air markers placed this frame; higher slots are parked below.
+		player_air_count = 0;
+		enemy_air_count = 0;
 		for(var g=0;g<all_air.Length;g++)
 		{
 			view_pos = GetComponent<Camera>().WorldToViewportPoint(all_air[g].transform.position);
 			if(view_pos.z<=1)
 			if(all_air[g].layer==8)
 			{
-				player_air_mark_all[b].transform.position = GetComponent<Camera>().ViewportToWorldPoint(new Vector3(view_pos.x,view_pos.y,0.35f));
-				b++;
+				player_air_mark_all[player_air_count].transform.position = GetComponent<Camera>().ViewportToWorldPoint(new Vector3(view_pos.x,view_pos.y,0.35f));
+				player_air_count++;
 			}
 			else
 			{
-				enemy_air_mark_all[c].transform.position = GetComponent<Camera>().ViewportToWorldPoint(new Vector3(view_pos.x,view_pos.y,0.35f));
-				c++;
+				enemy_air_mark_all[enemy_air_count].transform.position = GetComponent<Camera>().ViewportToWorldPoint(new Vector3(view_pos.x,view_pos.y,0.35f));
+				enemy_air_count++;
 			}
 		}
 		for(var g=0;g<enemy_air_mark_all.Length;g++)
 		{
-			if(g>=c)
+			if(g>=enemy_air_count)
 				enemy_air_mark_all[g].transform.localPosition = Vector3.zero;
 			
 		}
 		for(var g=0;g<player_air_mark_all.Length;g++)
 		{
-			if(g>=b)
+			if(g>=player_air_count)
 				player_air_mark_all[g].transform.localPosition = Vector3.zero;
 			
 		}
